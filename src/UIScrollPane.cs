@@ -293,11 +293,11 @@ namespace Zalrarix
 			Vector3 mousePositionPreviousInWorld = cam.ScreenToWorldPoint(mousePositionPrevious);
 			this.speed = mousePositionCurrentInWorld - mousePositionPreviousInWorld;
 			if(!cam.orthographic) {
-				this.speed *= (Mathf.Abs(cam.transform.localPosition.z) / (cam.orthographicSize * 2.0f));
+				this.speed *= (UnityEngine.Mathf.Abs(cam.transform.localPosition.z) / (cam.orthographicSize * 2.0f));
 			}
 
-			this.speedLerped = new Vector2(	Mathf.Lerp(this.speedLerped.x, this.speed.x, dt * 20.0f),
-												Mathf.Lerp(this.speedLerped.y, this.speed.y, dt * 20.0f));
+			this.speedLerped = new Vector2(	UnityEngine.Mathf.Lerp(this.speedLerped.x, this.speed.x, dt * 20.0f),
+												UnityEngine.Mathf.Lerp(this.speedLerped.y, this.speed.y, dt * 20.0f));
 
 			if(this.axis == Axis.Horizontal) {
 				this.speed.y = 0.0f;
@@ -409,7 +409,7 @@ namespace Zalrarix
 				}
 			}
 
-			Vector2 s = new Vector2(Mathf.Abs(this.speed.x), Mathf.Abs(this.speed.y));
+			Vector2 s = new Vector2(UnityEngine.Mathf.Abs(this.speed.x), UnityEngine.Mathf.Abs(this.speed.y));
 			if(s.x > this.maxFlickSpeed.x) {			
 				this.speed.x *= (this.maxFlickSpeed.x / s.x);
 			}
@@ -448,7 +448,7 @@ namespace Zalrarix
 					} else {
 						float diffToEnd = this.startPosition.x - nextPosition.x;
 						if(this.speed.x > 0.0f) {
-							this.speed.x = Mathf.Lerp(this.speed.x, diffToEnd * t * rate, t * rate);
+							this.speed.x = UnityEngine.Mathf.Lerp(this.speed.x, diffToEnd * t * rate, t * rate);
 						} else {
 							this.speed.x = diffToEnd * t * rate;
 						}
@@ -466,7 +466,7 @@ namespace Zalrarix
 					} else {
 						float diffToEnd = this.endPosition.x - nextPosition.x;
 						if(this.speed.x < 0.0f) {
-							this.speed.x = Mathf.Lerp(this.speed.x, diffToEnd * t * rate, t * rate);
+							this.speed.x = UnityEngine.Mathf.Lerp(this.speed.x, diffToEnd * t * rate, t * rate);
 						} else {
 							this.speed.x = diffToEnd * t * rate;
 						}
@@ -477,8 +477,8 @@ namespace Zalrarix
 						}
 					}
 				} else if (!this.dragging) {
-					this.speed.x = Mathf.Lerp(this.speed.x, 0.0f, t * thresholdRate);
-					if(Mathf.Abs(this.speed.x) <= threshold) {
+					this.speed.x = UnityEngine.Mathf.Lerp(this.speed.x, 0.0f, t * thresholdRate);
+					if(UnityEngine.Mathf.Abs(this.speed.x) <= threshold) {
 						this.speed.x = 0.0f;
 					}
 				}
@@ -493,7 +493,7 @@ namespace Zalrarix
 					} else {
 						float diffToEnd = this.startPosition.y - nextPosition.y;
 						if(this.speed.y < 0.0f) {
-							this.speed.y = Mathf.Lerp(this.speed.y, diffToEnd * t * rate, t * rate);
+							this.speed.y = UnityEngine.Mathf.Lerp(this.speed.y, diffToEnd * t * rate, t * rate);
 						} else {
 							this.speed.y = diffToEnd * t * rate;
 						}
@@ -511,7 +511,7 @@ namespace Zalrarix
 					} else {
 						float diffToEnd = this.endPosition.y - nextPosition.y;
 						if(this.speed.y > 0.0f) {
-							this.speed.y = Mathf.Lerp(this.speed.y, diffToEnd * t * rate, t * rate);
+							this.speed.y = UnityEngine.Mathf.Lerp(this.speed.y, diffToEnd * t * rate, t * rate);
 						} else {
 							this.speed.y = diffToEnd * t * rate;
 						}
@@ -522,8 +522,8 @@ namespace Zalrarix
 						}
 					}
 				} else if (!this.dragging) {
-					this.speed.y = Mathf.Lerp(this.speed.y, 0.0f, t * thresholdRate);
-					if(Mathf.Abs(this.speed.y) <= threshold) {
+					this.speed.y = UnityEngine.Mathf.Lerp(this.speed.y, 0.0f, t * thresholdRate);
+					if(UnityEngine.Mathf.Abs(this.speed.y) <= threshold) {
 						this.speed.y = 0.0f;
 					}
 				} 
@@ -564,7 +564,7 @@ namespace Zalrarix
 
 					float dist = this.startPosition.x - this.children[this.childIndex].transform.position.x;
 					if((this.speed.x > 0.0f && this.children[this.childIndex].transform.position.x > this.startPosition.x) || (this.speed.x < 0.0f && this.children[this.childIndex].transform.position.x < this.startPosition.x) ) {
-						this.speed.x = Mathf.Lerp(this.speed.x, dist * t * rate, t * rate);
+						this.speed.x = UnityEngine.Mathf.Lerp(this.speed.x, dist * t * rate, t * rate);
 					} else {
 						this.speed.x = dist * t * rate;
 					}
@@ -578,7 +578,7 @@ namespace Zalrarix
 							this.speed.x = dist;
 						}
 					}
-					if(Mathf.Abs(dist) < threshold) {
+					if(UnityEngine.Mathf.Abs(dist) < threshold) {
 						this.speed.x = dist;
 					}
 
@@ -603,7 +603,7 @@ namespace Zalrarix
 				} else {
 					float dist = this.startPosition.y - this.children[this.childIndex].transform.position.y;
 					if((this.speed.y > 0.0f && this.children[this.childIndex].transform.position.y > this.startPosition.y) || (this.speed.y < 0.0f && this.children[this.childIndex].transform.position.y < this.startPosition.y) ) {
-						this.speed.y = Mathf.Lerp(this.speed.y, dist * t * rate, t * rate);
+						this.speed.y = UnityEngine.Mathf.Lerp(this.speed.y, dist * t * rate, t * rate);
 					} else {
 						this.speed.y = dist * t * rate;
 					}
@@ -617,7 +617,7 @@ namespace Zalrarix
 							this.speed.y = dist;
 						}
 					}
-					if(Mathf.Abs(dist) < threshold) {
+					if(UnityEngine.Mathf.Abs(dist) < threshold) {
 						this.speed.y = dist;
 					}
 				}
@@ -795,8 +795,8 @@ namespace Zalrarix
 			float yPos = this.transform.position.y;
 			float rate = t * 8.0f;
 
-			xPos = Mathf.Lerp(xPos, this.autoScrollPosition.x, rate);
-			yPos = Mathf.Lerp(yPos, this.autoScrollPosition.y, rate);
+			xPos = UnityEngine.Mathf.Lerp(xPos, this.autoScrollPosition.x, rate);
+			yPos = UnityEngine.Mathf.Lerp(yPos, this.autoScrollPosition.y, rate);
 
 			if(this.transform.position.x == xPos && this.transform.position.y == yPos) {
 				this.autoScroll = false;

@@ -41,10 +41,10 @@ namespace Zalrarix
 				Vector3 newPos = new Vector3(0.0f, 0.0f, 0.0f);
 				if(this.axis == UIScrollPane.Axis.Horizontal) {
 					newPos.x = c.transform.localPosition.x;
-					amount = Mathf.Abs(newPos.x) / this.spacing;
+					amount = UnityEngine.Mathf.Abs(newPos.x) / this.spacing;
 				} else {
 					newPos.y = c.transform.localPosition.y;
-					amount = Mathf.Abs(newPos.y) / this.spacing;
+					amount = UnityEngine.Mathf.Abs(newPos.y) / this.spacing;
 				}
 
 				Vector3 newScale = new Vector3(1.0f, 1.0f, 1.0f);
