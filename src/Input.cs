@@ -270,11 +270,11 @@ namespace Zalrarix
 						if(highest < 0 || _cameras[i].depth < _cameras[highest].depth)
 						{
 							highest = i;
-							depth = _cameras[highest].depth;
 						}
 					}
 				}
 				if(highest < 0) break;
+				depth = _cameras[highest].depth;
 				ret.Insert(0, _cameras[highest]);
 				_cameras.RemoveAt(highest);
 			}
