@@ -9,7 +9,7 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+	public enum SendMessageOptions { DontRequireReceiver }
 
 	public class HideInInspectorAttribute : Attribute { }
 
@@ -45,8 +45,7 @@ namespace UnityEngine
 		// Takes a GameObject and its children out of the scene at once.
 		public static void Destroy(Object obj)
 		{
-			var go = obj as GameObject;
-			if (go == null) { obj.destroyed = true; return; }
+			var go = (GameObject)obj;
 			go.transform.parent = null;
 			go.Remove();
 		}

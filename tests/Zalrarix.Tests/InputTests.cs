@@ -8,9 +8,7 @@ namespace Zalrarix.Tests
 		[Fact]
 		public void MouseSendsPointerEventsToTheObjectUnderIt()
 		{
-			World.Start();
-			World.AddCamera(0, -1);
-			Input.CalculateCameras();
+			World.StartWithCamera();
 			var target = World.Box("Target", 0, 0).AddComponent<Recorder>();
 
 			World.Mouse(0, 0, true);
@@ -38,9 +36,7 @@ namespace Zalrarix.Tests
 		[Fact]
 		public void TouchesKeepTheirOwnTargetsAndNeverShareOne()
 		{
-			World.Start();
-			var camera = World.AddCamera(0, -1);
-			Input.CalculateCameras();
+			var camera = World.StartWithCamera();
 			var left = World.Box("Left", -2, 0).AddComponent<Recorder>();
 			var right = World.Box("Right", 2, 0).AddComponent<Recorder>();
 
@@ -85,9 +81,7 @@ namespace Zalrarix.Tests
 		[Fact]
 		public void UIButtonClicksOnlyWhenReleasedOverItWhilePressed()
 		{
-			World.Start();
-			World.AddCamera(0, -1);
-			Input.CalculateCameras();
+			World.StartWithCamera();
 			var receiver = new GameObject("Receiver").AddComponent<Recorder>();
 			var button = World.Box("Button", 0, 0).AddComponent<UIButton>();
 			button.upTarget = receiver.gameObject;
@@ -108,9 +102,7 @@ namespace Zalrarix.Tests
 		[Fact]
 		public void HardwareNavigationMovesTheGlowAndPressesButtons()
 		{
-			World.Start();
-			World.AddCamera(0, -1);
-			Input.CalculateCameras();
+			World.StartWithCamera();
 			var receiver = new GameObject("Receiver").AddComponent<Recorder>();
 			var buttons = new GameObject[3];
 			for (var i = 0; i < buttons.Length; i++)

@@ -9,9 +9,7 @@ namespace Zalrarix.Tests
 
 		public ScrollPaneTests()
 		{
-			World.Start();
-			camera = World.AddCamera(0, -1);
-			Input.CalculateCameras();
+			camera = World.StartWithCamera();
 		}
 
 		private static UIScrollPane Pane(string name, float width, float height, Transform parent = null)

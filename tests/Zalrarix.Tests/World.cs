@@ -21,6 +21,14 @@ namespace Zalrarix.Tests
 			Run(2);
 		}
 
+		public static Camera StartWithCamera()
+		{
+			Start();
+			AddCamera(0, -1);
+			Input.CalculateCameras();
+			return camera;
+		}
+
 		// A 800×600 screen over an orthographic camera at z -10: 60 pixels a world unit, (0, 0) in the middle.
 		public static Camera AddCamera(float depth, int cullingMask)
 		{
