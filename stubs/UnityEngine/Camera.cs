@@ -50,7 +50,7 @@ namespace UnityEngine
 
 		public static Camera[] allCameras
 		{
-			get { return SceneManager.objects.SelectMany(o => o.components.OfType<Camera>()).Where(c => c.enabled).ToArray(); }
+			get { return FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray(); }
 		}
 
 		// World units per pixel: orthographicSize is half the screen's height.
