@@ -189,7 +189,7 @@ namespace Zalrarix
 
 				if(this.type == Type.Incremental) {
 
-					if(!this.loop && ci == this.children.Length - 1) {
+					if(!this.loop && ci == this.children.Length - this.spacesInView) {
 						active = false;
 					}
 

@@ -74,6 +74,10 @@ namespace Zalrarix.Tests
 			var items = Enumerable.Range(1, 20).ToArray();
 			Arrayf.Shuffle(items);
 			Assert.Equal(Enumerable.Range(1, 20), items.OrderBy(i => i));
+
+			// A uniform shuffle leaves a pair in place half the time.
+			var kept = Enumerable.Range(0, 100).Count(_ => { var pair = new[] { 1, 2 }; Arrayf.Shuffle(pair); return pair[0] == 1; });
+			Assert.InRange(kept, 20, 80);
 		}
 
 		[Fact]

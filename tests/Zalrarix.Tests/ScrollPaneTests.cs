@@ -131,8 +131,10 @@ namespace Zalrarix.Tests
 			Assert.Equal(0, looped.GetChildIndex());
 		}
 
-		[Fact]
-		public void ArrowsStepThePaneAndHideAtTheEnds()
+		[Theory]
+		[InlineData(1, 3)]
+		[InlineData(2, 4)]
+		public void ArrowsStepThePaneAndHideAtTheEnds(int spacesInView, int childCount)
 		{
 			var go = World.Box("Pane", 0, 0);
 			go.transform.localScale = new Vector3(12, 4, 1);
@@ -148,7 +150,7 @@ namespace Zalrarix.Tests
 			}
 			var pane = go.AddComponent<UIScrollPane>();
 			Assert.Null(arrows.transform.parent);
-			pane.InitIncremental(camera, UIScrollPane.Axis.Horizontal, 1, Children(pane, 3), false);
+			pane.InitIncremental(camera, UIScrollPane.Axis.Horizontal, spacesInView, Children(pane, childCount), false);
 
 			// Each click's x (0: none), then whether each arrow shows, its renderer and collider alike.
 			foreach (var step in new[] { (0, new[] { false, true }), (4, new[] { true, true }), (4, new[] { true, false }), (-4, new[] { true, true }) })
