@@ -11,7 +11,7 @@ namespace Zalrarix
 			var filePath = Path.Combine(Zalrarix.Filef.GetDataPath(), localUrl);
 			var dirPath = Zalrarix.Filef.GetDataPath();
 			localUrl = localUrl.Replace("\\", "/");
-			string[] chunks = localUrl.Split(char.Parse("/"));
+			string[] chunks = localUrl.Split('/');
 			for (int cIndex = 0; cIndex < chunks.Length - 1; cIndex++)
 			{
 				dirPath += "/";
@@ -30,7 +30,7 @@ namespace Zalrarix
 			var filePath = Path.Combine(Zalrarix.Filef.GetDataPath(), localUrl);
 			var dirPath = Zalrarix.Filef.GetDataPath();
 			localUrl = localUrl.Replace("\\", "/");
-			string[] chunks = localUrl.Split(char.Parse("/"));
+			string[] chunks = localUrl.Split('/');
 			for (int cIndex = 0; cIndex < chunks.Length - 1; cIndex++)
 			{
 				dirPath += "/";

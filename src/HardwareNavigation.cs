@@ -177,8 +177,8 @@ namespace Zalrarix
 		{
 			if(instance == null)
 			{
-				instance = ((GameObject)Object.Instantiate(Resources.Load("Zalrarix/Singletons/HardwareNavigation", typeof(GameObject)) as GameObject)).AddComponent<HardwareNavigation>();
-				((GameObject)instance.gameObject).name = "Zalrarix." + instance.gameObject.name.Split("("[0])[0];
+				instance = Object.Instantiate(Resources.Load("Zalrarix/Singletons/HardwareNavigation", typeof(GameObject)) as GameObject).AddComponent<HardwareNavigation>();
+				instance.gameObject.name = "Zalrarix." + instance.gameObject.name.Split('(')[0];
 				Object.DontDestroyOnLoad(instance);
 			}
 			return instance;

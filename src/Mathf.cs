@@ -20,8 +20,8 @@ namespace Zalrarix
 		
 		public static Vector2 PolarOffset(Vector2 origin, float distance, float angle)
 		{
-			float a = (float)origin.x + ((float)distance * UnityEngine.Mathf.Cos(((float)angle * UnityEngine.Mathf.PI)/180f)); 
-			float b = (float)origin.y + ((float)distance * UnityEngine.Mathf.Sin(((float)angle * UnityEngine.Mathf.PI)/180f)); 
+			float a = origin.x + (distance * UnityEngine.Mathf.Cos((angle * UnityEngine.Mathf.PI)/180f)); 
+			float b = origin.y + (distance * UnityEngine.Mathf.Sin((angle * UnityEngine.Mathf.PI)/180f)); 
 			
 			return new Vector2(a, b);
 		}

@@ -129,7 +129,7 @@ namespace Zalrarix
 			
 		public void FadeInWithPrefab(bool instant, string path)
 		{
-			prefab = ((GameObject)Object.Instantiate(Resources.Load(path, typeof(GameObject)) as GameObject));
+			prefab = Object.Instantiate(Resources.Load(path, typeof(GameObject)) as GameObject);
 			prefab.transform.parent = transform;
 			prefab.transform.position = fade.transform.position;
 			
@@ -158,8 +158,8 @@ namespace Zalrarix
 		{
 			if(instance == null)
 			{
-				instance = ((GameObject)Object.Instantiate(Resources.Load("Zalrarix/Singletons/Overlay", typeof(GameObject)) as GameObject)).AddComponent<Overlay>();
-				((GameObject)instance.gameObject).name = "Zalrarix." + instance.gameObject.name.Split("("[0])[0];
+				instance = Object.Instantiate(Resources.Load("Zalrarix/Singletons/Overlay", typeof(GameObject)) as GameObject).AddComponent<Overlay>();
+				instance.gameObject.name = "Zalrarix." + instance.gameObject.name.Split('(')[0];
 				Object.DontDestroyOnLoad(instance);
 				
 				SceneManager.activeSceneChanged += instance.OnActiveSceneChanged;

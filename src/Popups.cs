@@ -12,7 +12,7 @@ namespace Zalrarix
 		{
 			Time.paused = true;
 			Instance().receiver = target;
-			var go = ((GameObject)Object.Instantiate(Resources.Load(path, typeof(GameObject)) as GameObject));
+			var go = Object.Instantiate(Resources.Load(path, typeof(GameObject)) as GameObject);
 			Zalrarix.Input.CalculateCameras();
 			return go;
 		}
@@ -52,7 +52,7 @@ namespace Zalrarix
 			if(instance == null)
 			{
 				instance = new GameObject("Popups").AddComponent<Popups>();
-				((GameObject)instance.gameObject).name = "Zalrarix." + instance.gameObject.name.Split("("[0])[0];
+				instance.gameObject.name = "Zalrarix." + instance.gameObject.name.Split('(')[0];
 				DontDestroyOnLoad(instance);
 			}
 			return instance;

@@ -35,7 +35,7 @@ namespace Zalrarix
 			if (instance == null)
 			{
 				instance = new GameObject("Scenes").AddComponent<Scenes>();
-				((GameObject)instance.gameObject).name = "Zalrarix." + instance.gameObject.name.Split("("[0])[0];
+				instance.gameObject.name = "Zalrarix." + instance.gameObject.name.Split('(')[0];
 				DontDestroyOnLoad(instance);
 				
 				SceneManager.activeSceneChanged += instance.OnActiveSceneChanged;

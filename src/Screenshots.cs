@@ -29,7 +29,7 @@ namespace Zalrarix
             if (instance == null)
             {
                 instance = new GameObject("Screenshots").AddComponent<Screenshots>();
-				((GameObject)instance.gameObject).name = "Zalrarix." + instance.gameObject.name.Split("("[0])[0];
+				instance.gameObject.name = "Zalrarix." + instance.gameObject.name.Split('(')[0];
                 DontDestroyOnLoad(instance);
             }
             return instance;

@@ -38,7 +38,7 @@ namespace Zalrarix
 			// If the value does not need cleaning up then return it immediately.
 			if(value.Length <= limit) return value;
 			
-			var a = value.Split(" "[0]);
+			var a = value.Split(' ');
 			var column = new List<string>();
 			
 			column.Add(string.Empty);

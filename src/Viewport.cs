@@ -11,7 +11,7 @@ namespace Zalrarix
 			if (instance == null)
 			{
 				instance = new GameObject("Viewport").AddComponent<Viewport>();
-				((GameObject)instance.gameObject).name = "Zalrarix." + instance.gameObject.name.Split("("[0])[0];
+				instance.gameObject.name = "Zalrarix." + instance.gameObject.name.Split('(')[0];
 				DontDestroyOnLoad(instance);
 			}
 			return instance;
