@@ -10,9 +10,9 @@ namespace Zalrarix
 	        for (int i = array.Length - 1; i > 0; i--)
 	        {
 	            int rnd = UnityEngine.Random.Range(0, i + 1);
-	            T tempGO = array[i];
+	            T temp = array[i];
 	            array[i] = array[rnd];
-	            array[rnd] = tempGO;
+	            array[rnd] = temp;
 	        }
 		}
 	}

@@ -8,8 +8,8 @@ namespace Zalrarix
 	{
 		public static void CreateFileInData(string localUrl, byte[] bytes)
 		{
-			var filePath = Path.Combine(Zalrarix.Filef.GetDataPath(), localUrl);
-			var dirPath = Zalrarix.Filef.GetDataPath();
+			var filePath = Path.Combine(GetDataPath(), localUrl);
+			var dirPath = GetDataPath();
 			localUrl = localUrl.Replace("\\", "/");
 			string[] chunks = localUrl.Split('/');
 			for (int cIndex = 0; cIndex < chunks.Length - 1; cIndex++)
@@ -27,8 +27,8 @@ namespace Zalrarix
 
 		public static void DeleteFileInData(string localUrl)
 		{
-			var filePath = Path.Combine(Zalrarix.Filef.GetDataPath(), localUrl);
-			var dirPath = Zalrarix.Filef.GetDataPath();
+			var filePath = Path.Combine(GetDataPath(), localUrl);
+			var dirPath = GetDataPath();
 			localUrl = localUrl.Replace("\\", "/");
 			string[] chunks = localUrl.Split('/');
 			for (int cIndex = 0; cIndex < chunks.Length - 1; cIndex++)
@@ -44,19 +44,19 @@ namespace Zalrarix
 
 		public static bool ExistsInData(string localUrl)
 		{
-			var filePath = Path.Combine(Zalrarix.Filef.GetDataPath(), localUrl);
-			return System.IO.File.Exists(filePath);
+			var filePath = Path.Combine(GetDataPath(), localUrl);
+			return File.Exists(filePath);
 		}
 
 		public static bool ExistsInStreamingAssets(string localUrl)
 		{
-			var filePath = Path.Combine(Zalrarix.Filef.GetStreamingAssetsPath(), localUrl);
-			return System.IO.File.Exists(filePath);
+			var filePath = Path.Combine(GetStreamingAssetsPath(), localUrl);
+			return File.Exists(filePath);
 		}
 
 		public static string GetDataWWW(string localUrl)
 		{
-			var filePath = Path.Combine(Zalrarix.Filef.GetDataPath(), localUrl);
+			var filePath = Path.Combine(GetDataPath(), localUrl);
 			#if UNITY_ANDROID || UNITY_IOS || UNITY_EDITOR
 				if(Application.platform == RuntimePlatform.IPhonePlayer ||
 				   Application.platform == RuntimePlatform.OSXEditor ||
@@ -71,7 +71,7 @@ namespace Zalrarix
 
 		public static string GetStreamingAssetsWWW(string localUrl, bool formatForWebView)
 		{
-			var filePath = Path.Combine(Zalrarix.Filef.GetStreamingAssetsPath(), localUrl);
+			var filePath = Path.Combine(GetStreamingAssetsPath(), localUrl);
 			if(formatForWebView) filePath = Path.Combine("file:///android_asset/", localUrl);
 
 			#if UNITY_ANDROID || UNITY_IOS || UNITY_EDITOR
@@ -86,17 +86,12 @@ namespace Zalrarix
 
 		public static string GetDataPath()
 		{
-			var path = Application.persistentDataPath;
-				
-			return path;
+			return Application.persistentDataPath;
 		}
 		
 		public static string GetStreamingAssetsPath()
 		{
-			var path = string.Empty;
-			path = Application.streamingAssetsPath;
-			
-			return path;
+			return Application.streamingAssetsPath;
 		}
 
 		public static bool IsValidWWW(WWW www)

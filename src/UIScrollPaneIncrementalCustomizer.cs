@@ -47,8 +47,6 @@ namespace Zalrarix
 					amount = UnityEngine.Mathf.Abs(newPos.y) / this.spacing;
 				}
 
-				Vector3 newScale = new Vector3(1.0f, 1.0f, 1.0f);
-
 				if(amount > 2.0f) amount = 2.0f;
 
 				if(this.axis == UIScrollPane.Axis.Horizontal) {
@@ -61,7 +59,7 @@ namespace Zalrarix
 
 				float scaleVal = 1.0f - (1.0f - this.targetScale) * amount;
 
-				newScale = new Vector3(scaleVal, scaleVal, 1.0f);
+				Vector3 newScale = new Vector3(scaleVal, scaleVal, 1.0f);
 
 				float rotate = this.targetRotation * amount;
 				if(this.axis == UIScrollPane.Axis.Horizontal) {
