@@ -38,13 +38,13 @@ namespace Zalrarix
 			// If the value does not need cleaning up then return it immediately.
 			if(value.Length <= limit) return value;
 			
-			var a = value.Split(' ');
+			var words = value.Split(' ');
 			var column = new List<string>();
 			
 			column.Add(string.Empty);
-			for(var i = 0; i < a.Length; i++)
+			for(var i = 0; i < words.Length; i++)
 			{
-				var chunk = a[i];
+				var chunk = words[i];
 				var line = column[column.Count - 1];
 				var buffer = string.Empty;
 				if(line.Length > 0) buffer = " ";

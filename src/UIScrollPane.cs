@@ -57,11 +57,11 @@ namespace Zalrarix
 		private Vector2 size;
 		public bool ignoreTimeScale;
 
-		public void InitSmooth(Camera cmr, Axis axs, Vector2 windowSize, Vector2 contentSize)
+		public void InitSmooth(Camera camera, Axis axis, Vector2 windowSize, Vector2 contentSize)
 		{
 			this.type = Type.Smooth;
-			this.cam = cmr;
-			this.axis = axs;
+			this.cam = camera;
+			this.axis = axis;
 
 			this.maxFlickSpeed = windowSize * 0.15f;
 			this.startPosition = new Vector2(this.transform.position.x, this.transform.position.y);
@@ -80,16 +80,16 @@ namespace Zalrarix
 			this.OnInit();
 		}
 
-		public void InitIncremental(Camera cmr, Axis axs, int spcsVw, GameObject[] chldrn, bool lp)
+		public void InitIncremental(Camera camera, Axis axis, int spacesInView, GameObject[] children, bool loop)
 		{
-			if(chldrn == null || chldrn.Length == 0) return;
+			if(children == null || children.Length == 0) return;
 
 			this.type = Type.Incremental;
-			this.cam = cmr;
-			this.axis = axs;
-			this.spacesInView = spcsVw;
-			this.children = chldrn;
-			this.loop = lp;
+			this.cam = camera;
+			this.axis = axis;
+			this.spacesInView = spacesInView;
+			this.children = children;
+			this.loop = loop;
 
 			this.startPosition = new Vector2(this.children[0].transform.position.x, this.children[0].transform.position.y);
 			
@@ -108,12 +108,12 @@ namespace Zalrarix
 			this.OnInit();
 		}
 
-		public void InitSwipe(Camera cmr, Axis axs, GameObject swpTrgt)
+		public void InitSwipe(Camera camera, Axis axis, GameObject swipeTarget)
 		{
 			this.type = Type.Swipe;
-			this.cam = cmr;
-			this.axis = axs;
-			this.swipeTarget = swpTrgt;
+			this.cam = camera;
+			this.axis = axis;
+			this.swipeTarget = swipeTarget;
 			this.OnInit();
 		}
 
