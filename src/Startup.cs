@@ -12,7 +12,7 @@ namespace Zalrarix {
         }
         public void Awake() {
             Application.targetFrameRate = 60;
-            UnityEngine.Time.fixedDeltaTime = 1f / 60f;
+            UnityEngine.Time.fixedDeltaTime = 1f / Application.targetFrameRate;
             UnityEngine.Time.maximumDeltaTime = 2f * UnityEngine.Time.fixedDeltaTime;
             Screen.sleepTimeout = SleepTimeout.SystemSetting;
             Viewport.Instance();
